@@ -298,7 +298,7 @@ namespace KButton
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
         public override string Text
         {
-            get { return _Text; }
+            get { return _Text ?? ""; }
             set
             {
                 _Text = value;
