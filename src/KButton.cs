@@ -16,6 +16,7 @@ namespace KButton
 	    /// </summary>
 	    private readonly Font _DefaultFont = new Font("Arial", 11, FontStyle.Bold);
 	    private readonly Color _DefaultForeColor = Color.White;
+	    private readonly Color _DefaultBackColor = Color.Transparent;
 		private readonly Size _DefaultSize = new Size(175, 28);
 		private int _Alpha1 = 200;
 		private int _Alpha2 = 50;
@@ -37,6 +38,7 @@ namespace KButton
 			// assigns.
 			Font = _DefaultFont;
 			ForeColor = _DefaultForeColor;
+			BackColor = _DefaultBackColor;
 			Size = _DefaultSize;
 		}
 

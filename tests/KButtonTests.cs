@@ -159,6 +159,21 @@ namespace KButton.Tests
 		}
 
 		[Fact]
+		public void NewButtonHasNothingToSerializeAndHidesBaseProperties()
+		{
+			KButton tButton = OnForm(new KButton());
+			PropertyDescriptorCollection tProperties = TypeDescriptor.GetProperties(tButton);
+
+			foreach (string tName in new[] {"Size", "BackColor", "ForeColor", "Font", "Alpha1", "Alpha2", "AlphaMouseOver", "CornerRound"})
+				Assert.False(tProperties[tName].ShouldSerializeValue(tButton), tName);
+			Assert.Equal(new Size(175, 28), tButton.Size);
+			foreach (string tName in new[] {"RightToLeft", "BackgroundImage", "BackgroundImageLayout"})
+				Assert.False(tProperties[tName].IsBrowsable, tName);
+			foreach (string tName in new[] {"BorderColor", "GradientBackColor", "GlassColor", "Alpha1", "Alpha2", "AlphaMouseOver", "CornerRound"})
+				Assert.Equal("Telvenex", tProperties[tName].Category);
+		}
+
+		[Fact]
 		public void AlphaOutOfRangeThrowsWhenPainted()
 		{
 			KButton tButton = OnForm(new KButton {Alpha1 = 256});
