@@ -100,9 +100,8 @@ namespace KButton.Tests
 			Call(tButton, "OnMouseDown", tArgs);
 			Bitmap tPressed = Paint(tButton);
 			Assert.Equal(tButton.GradientBackColor.ToArgb(), tPressed.GetPixel(_Top.X, _Top.Y).ToArgb());
-			Point tLow = new Point(10, 25);
 			Assert.True(Light(tPressed, _Bottom) > Light(tHover, _Bottom));
-			Assert.True(Light(tPressed, tLow) > Light(tPressed, _Bottom));
+			Assert.True(Light(tPressed, new Point(10, 25)) > Light(tPressed, _Bottom));
 			Assert.Equal(new Point(tNormalText.X + 1, tNormalText.Y + 1), Find(tPressed, Color.Yellow).Value);
 
 			Call(tButton, "OnMouseUp", tArgs);
