@@ -122,7 +122,8 @@ namespace KButton
 	        LinearGradientBrush PressedBrush = null;
 
 	        // Zeichne den Rand
-	        g.DrawPath(BorderPen, CreateBorderPath(0, 0, tRectangle.Width - 1, tRectangle.Height - 1, 2, _Corners));
+	        GraphicsPath FramePath = CreateBorderPath(0, 0, tRectangle.Width - 1, tRectangle.Height - 1, 2, _Corners);
+	        g.DrawPath(BorderPen, FramePath);
 
 	        // Zeichne den Hintergrund
 	        GraphicsPath GradientPath = CreateInnerPath(1, 1, tRectangle.Width - 2, tRectangle.Height - 2, 1, _Corners);
@@ -188,6 +189,8 @@ namespace KButton
             BorderPen.Dispose();
             if (LinePen != null) LinePen.Dispose();
             GradientBackBrush.Dispose();
+            FramePath.Dispose();
+            GradientPath.Dispose();
             GlassLinearGradientBrush.Dispose();
             if (MouseOverBrush != null) MouseOverBrush.Dispose();
             GlassPath.Dispose();
