@@ -154,7 +154,7 @@ namespace KButton
 	                g.FillPath(GlassLinearGradientBrush, GlassPath);
 	                // The hover overlay covers the whole inner area with all corners flagged,
 	                // whatever CornerRound says.
-	                BorderPath = CreateInnerPath(1, 1, tRectangle.Width - 1, tRectangle.Height, 1);
+	                BorderPath = CreateInnerPath(1, 1, tRectangle.Width - 2, tRectangle.Height - 2, 1);
 	                MouseOverBrush = new SolidBrush(Color.FromArgb(AlphaMouseOver, _GlassColor));
 	                g.FillPath(MouseOverBrush, BorderPath);
 	                break;
@@ -223,7 +223,7 @@ namespace KButton
 
 	        // Links unten
 	        if ((pCorners & Corners.BottomLeft) == Corners.BottomLeft) tPath.AddLine(pX + pRadius, tY, pX, tY - pRadius);
-	        else tPath.AddLines(new[] {new Point(pX, tY), new Point(pX, pHeight - pRadius)});
+	        else tPath.AddLines(new[] {new Point(pX, tY), new Point(pX, tY - pRadius)});
 
 	        // Links oben
 	        if ((pCorners & Corners.TopLeft) == Corners.TopLeft) tPath.AddLine(pX, pY + pRadius, pX + pRadius, pY);
@@ -264,7 +264,7 @@ namespace KButton
                 tPath.AddLine(pX + pRadius, tY, pX + pRadius, tY - 1);
 	            tPath.AddLine(pX + pRadius, tY - 1, pX + pRadius - 1, tY - 1);
 	        }
-	        else tPath.AddLines(new[] {new Point(pX, tY), new Point(pX, pHeight - pRadius)});
+	        else tPath.AddLines(new[] {new Point(pX, tY), new Point(pX, tY - pRadius)});
 
 	        // Links oben
 	        if ((pCorners & Corners.TopLeft) == Corners.TopLeft) tPath.AddLine(pX, pY + pRadius, pX + pRadius, pY);

@@ -83,6 +83,7 @@ namespace KButton.Tests
 			Bitmap tHover = Paint(tButton);
 			Assert.True(Light(tHover, _Top) > Light(tNormal, _Top));
 			Assert.True(Light(tHover, _Bottom) > Light(tNormal, _Bottom));
+			Assert.Equal(tNormal.GetPixel(tButton.Width - 1, tButton.Height - 1), tHover.GetPixel(tButton.Width - 1, tButton.Height - 1));
 
 			Call(tButton, "OnMouseLeave", EventArgs.Empty);
 			Assert.True(Same(tNormal, Paint(tButton)));
@@ -106,6 +107,10 @@ namespace KButton.Tests
 
 			Call(tButton, "OnMouseUp", tArgs);
 			Assert.True(Same(tHover, Paint(tButton)));
+
+			tButton.CornerRound = false;
+			Call(tButton, "OnMouseDown", tArgs);
+			Assert.Equal(tButton.GradientBackColor.ToArgb(), Paint(tButton).GetPixel(1, 13).ToArgb());
 		}
 
 		[Fact]
