@@ -116,7 +116,7 @@ namespace KButton
 	        SolidBrush GradientBackBrush = new SolidBrush(GradientBackColor);
 	        SolidBrush MouseOverBrush = null;
 	        LinearGradientBrush GlassLinearGradientBrush = null;
-	        GraphicsPath BorderPath = null;
+	        GraphicsPath MouseOverPath = null;
 	        GraphicsPath GlassPath = null;
 	        GraphicsPath PressedPath = null;
 	        LinearGradientBrush PressedBrush = null;
@@ -131,8 +131,8 @@ namespace KButton
 
 	        // The sheen covers only the top half, so only its top corners follow the rounding. Its
 	        // bottom edge stays straight at the midline.
-	        Corners mCorners = CornerRound ? Corners.TopLeft | Corners.TopRight : Corners.None;
-            GlassPath = CreateInnerPath(1, 1, tRectangle.Width - 2, (tRectangle.Height - 2)/2, 1, mCorners);
+	        Corners tGlassCorners = CornerRound ? Corners.TopLeft | Corners.TopRight : Corners.None;
+            GlassPath = CreateInnerPath(1, 1, tRectangle.Width - 2, (tRectangle.Height - 2)/2, 1, tGlassCorners);
 	        // Color.FromArgb throws for an alpha outside 0 to 255. The Alpha setters accept any
 	        // int, so a bad value surfaces here, during painting.
 	        GlassLinearGradientBrush = new LinearGradientBrush(new Rectangle(1, 1, Width - 2, Height/2), Color.FromArgb(Alpha1, GlassColor), Color.FromArgb(Alpha2, GlassColor), LinearGradientMode.Vertical);
@@ -154,31 +154,31 @@ namespace KButton
 	                g.FillPath(GlassLinearGradientBrush, GlassPath);
 	                // The hover overlay covers the whole inner area with all corners flagged,
 	                // whatever CornerRound says.
-	                BorderPath = CreateInnerPath(1, 1, tRectangle.Width - 2, tRectangle.Height - 2, 1);
+	                MouseOverPath = CreateInnerPath(1, 1, tRectangle.Width - 2, tRectangle.Height - 2, 1);
 	                MouseOverBrush = new SolidBrush(Color.FromArgb(AlphaMouseOver, _GlassColor));
-	                g.FillPath(MouseOverBrush, BorderPath);
+	                g.FillPath(MouseOverBrush, MouseOverPath);
 	                break;
 	            }
 
 	            case ButtonState.Pressed:
 	            {
-	                Corners nCorners = CornerRound ? Corners.BottomLeft | Corners.BottomRight : Corners.None;
-	                int tPX = tRectangle.Height/2;
+	                Corners tPressedCorners = CornerRound ? Corners.BottomLeft | Corners.BottomRight : Corners.None;
+	                int tPosY = tRectangle.Height/2;
 	                int tDimX = tRectangle.Width - 2;
-	                int tDimY = tPX - 1;
+	                int tDimY = tPosY - 1;
 	                // An odd height leaves one extra row below the midline, so the pressed fill
-	                // grows by one row to reach the bottom. For example, a height of 29 gives tPX
+	                // grows by one row to reach the bottom. For example, a height of 29 gives tPosY
 	                // 14 and tDimY 14, so the fill covers rows 14 to 28. A height of 28 gives
 	                // tDimY 13, so it covers rows 14 to 27.
 	                bool tEven = tRectangle.Height%2 == 0;
                     if (!tEven)
                         tDimY++;
-	                PressedPath = CreateInnerPath(1, tPX, tDimX, tDimY, 1, nCorners);
+	                PressedPath = CreateInnerPath(1, tPosY, tDimX, tDimY, 1, tPressedCorners);
 	                // The gradient rectangle starts one row above the path and is one row taller,
 	                // so the first and last pixel rows get the end colours. The colours run from
 	                // Alpha2 to Alpha1, the reverse of the glass sheen, so the lower half lights
 	                // up when pressed.
-	                PressedBrush = new LinearGradientBrush(new Rectangle(1, (tPX - 1), tDimX, tDimY + 1), Color.FromArgb(Alpha2, GlassColor), Color.FromArgb(Alpha1, GlassColor), LinearGradientMode.Vertical);
+	                PressedBrush = new LinearGradientBrush(new Rectangle(1, (tPosY - 1), tDimX, tDimY + 1), Color.FromArgb(Alpha2, GlassColor), Color.FromArgb(Alpha1, GlassColor), LinearGradientMode.Vertical);
 	                g.FillPath(PressedBrush, PressedPath);
 	                break;
 	            }
@@ -194,7 +194,7 @@ namespace KButton
             GlassLinearGradientBrush.Dispose();
             if (MouseOverBrush != null) MouseOverBrush.Dispose();
             GlassPath.Dispose();
-            if (BorderPath != null) BorderPath.Dispose();
+            if (MouseOverPath != null) MouseOverPath.Dispose();
             if (PressedPath != null) PressedPath.Dispose();
             if (PressedBrush != null) PressedBrush.Dispose();
 	    }
