@@ -83,7 +83,7 @@ namespace KButton
 	    {
 	        Graphics g = e.Graphics;
 	        SolidBrush foreBrush = new SolidBrush(ForeColor);
-	        SizeF tSize = e.Graphics.MeasureString(Text, Font);
+	        SizeF tSize = g.MeasureString(Text, Font);
 
 	        // This centres the text using the measured size. For example, a width of 175 and a
 	        // text width of 60.4 give 87 - 30 = 57.
@@ -170,15 +170,14 @@ namespace KButton
 	                // grows by one row to reach the bottom. For example, a height of 29 gives tPosY
 	                // 14 and tDimY 14, so the fill covers rows 14 to 28. A height of 28 gives
 	                // tDimY 13, so it covers rows 14 to 27.
-	                bool tEven = tRectangle.Height%2 == 0;
-                    if (!tEven)
+                    if (tRectangle.Height%2 != 0)
                         tDimY++;
 	                PressedPath = CreateInnerPath(1, tPosY, tDimX, tDimY, 1, tPressedCorners);
 	                // The gradient rectangle starts one row above the path and is one row taller,
 	                // so the first and last pixel rows get the end colours. The colours run from
 	                // Alpha2 to Alpha1, the reverse of the glass sheen, so the lower half lights
 	                // up when pressed.
-	                PressedBrush = new LinearGradientBrush(new Rectangle(1, (tPosY - 1), tDimX, tDimY + 1), Color.FromArgb(Alpha2, GlassColor), Color.FromArgb(Alpha1, GlassColor), LinearGradientMode.Vertical);
+	                PressedBrush = new LinearGradientBrush(new Rectangle(1, tPosY - 1, tDimX, tDimY + 1), Color.FromArgb(Alpha2, GlassColor), Color.FromArgb(Alpha1, GlassColor), LinearGradientMode.Vertical);
 	                g.FillPath(PressedBrush, PressedPath);
 	                break;
 	            }
