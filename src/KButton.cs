@@ -350,7 +350,7 @@ namespace KButton
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         [Browsable(false)]
-        public RightToLeft RightToLeft { get; set; }
+        public new RightToLeft RightToLeft { get; set; }
 
 		[EditorBrowsable(EditorBrowsableState.Never), Browsable(false)]
 		public override Image BackgroundImage
